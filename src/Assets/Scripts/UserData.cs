@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class UserData : MonoBehaviour {
+	
+	public string data;
+	
+}
