@@ -14,6 +14,7 @@ public class ShellTests {
 	string resources = Path.Combine(AppContext.BaseDirectory, "Resources");
 	//----------------------------------------
 	public ShellTests() {
+		System.Threading.ThreadPool.SetMinThreads(8, 8); // the test host and the paced frames block pool threads that the downloads need
 		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "shell-tests", Guid.NewGuid().ToString());
 		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		Program.RegisterScenes();
