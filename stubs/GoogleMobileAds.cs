@@ -7,11 +7,10 @@ namespace GoogleMobileAds.Api {
 
 public class AdRequest {
 	public List<string> testDevices = new List<string>();
-	public bool childDirected;
 	public class Builder {
 		AdRequest request = new AdRequest();
 		public Builder AddTestDevice(string deviceId) { request.testDevices.Add(deviceId); return this; }
-		public Builder TagForChildDirectedTreatment(bool flag) { request.childDirected = flag; return this; }
+		public Builder TagForChildDirectedTreatment(bool flag) { return this; }
 		public AdRequest Build() { return request; }
 	}
 }
