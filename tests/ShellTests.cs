@@ -2,6 +2,7 @@
 // Needs the stand-in server on localhost:8701 (README.md).
 using System;
 using System.Collections;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -97,10 +98,17 @@ public class ShellTests {
 		Assert.Contains("Appodeal show: 1", log);
 		Assert.Contains("Appodeal show: 128", log);
 		Assert.Equal(3, PlayerPrefs.GetInt("adCounter", 0));
+
+		string video = Path.Combine(Application.persistentDataPath, "video.json"); // Appodeal video on, its interstitial off
+		File.WriteAllText(video, "{\"banner\": {\"enabled\": false}, \"interstitial\": {\"enabled\": false}, \"appodeal\": {\"enabled\": true, \"appKey\": \"k\", \"banner\": false, \"interstitial\": false, \"video\": true}}");
+		adm = Ads("file://"+video);
+		PlayerPrefs.SetInt("adCounter", 2);
+		Assert.Contains("Appodeal show: 128", Output(adm.showInterstitial));
 	}
 	//----------------------------------------
 	[Fact]
 	public void OtherApps_lists_the_apps_online_then_offline_from_the_stored_config() {
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE"); // a comma-decimal device: the config's positions are written with dots
 		Player.LoadScene("Splash");
 		string log = Output(() => Frames(3.5));
 		Assert.Contains("AdMob shown: BannerView", log.Substring(log.IndexOf("load scene: OtherApps")));
@@ -112,7 +120,7 @@ public class ShellTests {
 			Transform[] apps = GameObject.Find("Apps").transform.Cast<Transform>().ToArray();
 			Assert.Equal(new[] { "puzzle.png", "racing.png", "soon.png" }, apps.Select(t => t.gameObject.name));
 			Assert.Equal("com.example.racing", apps[1].GetComponent<UserData>().data);
-			Assert.Equal((150f, 100f), (apps[1].localPosition.x, apps[1].localPosition.y));
+			Assert.Equal((150.5f, 100f), (apps[1].localPosition.x, apps[1].localPosition.y));
 			Assert.Equal((100f, 80f), (((RectTransform)apps[1]).sizeDelta.x, ((RectTransform)apps[1]).sizeDelta.y));
 		}
 	}
@@ -147,6 +155,7 @@ public class ShellTests {
 			w.Close();
 		}
 		PlayerPrefs.SetString("lang", "de");
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE"); // a comma-decimal device: volumes and vectors are written with dots
 		Player.LoadScene("MyScene");
 		Frames(0.05);
 		MySceneScript s = GameObject.Find("MyScene").GetComponent<MySceneScript>();
@@ -158,11 +167,12 @@ public class ShellTests {
 		Assert.Equal(0f, s.PlayAudioFile(""));
 
 		bool next = false;
-		s.StartCoroutine(s.PlaySoundList(new ArrayList { "beep", "boop" }, 0.1f, Next(() => next = true)));
+		s.StartCoroutine(s.PlaySoundList(new ArrayList { "beep", "boop:0.3" }, 0.1f, Next(() => next = true)));
 		Frames(1.1);
 		Assert.False(next);
 		Frames(0.1);
 		Assert.True(next);
+		Assert.Equal(0.3f, s.audio.volume);
 		Assert.Equal(1.2f, s.delay, 4);
 
 		s.PlayButtonEffect(s.gameObject);

@@ -79,7 +79,7 @@ public class AdsManager : MonoBehaviour, IBannerAdListener, IInterstitialAdListe
 		   interstitial.LoadAd(createAdRequest("interstitial"));
 		}
 		
-		if (enabled_appodeal_interstitial && flag2 == 0) {
+		if (flag2 == 0) {
 			int rnd = Random.Range(0, 2);
 			if (enabled_appodeal_interstitial) {
 				if (mixAppodealFullAds == false || (mixAppodealFullAds && rnd == 0)) {

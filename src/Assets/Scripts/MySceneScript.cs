@@ -51,7 +51,7 @@ public class MySceneScript : MonoBehaviour {
 		string[] s = filename.Split(':');
 		if (s.Length > 1) {	
 			filename = s[0];
-			vol = float.Parse(s[1]);
+			vol = float.Parse(s[1], System.Globalization.CultureInfo.InvariantCulture);
 		}	
 		AudioClip clip = (AudioClip)Resources.Load("Sounds/"+filename, typeof(AudioClip));
 		if (clip != null) {
@@ -79,7 +79,7 @@ public class MySceneScript : MonoBehaviour {
 			vol = 1.0f;
 			string[] tmp = (arr[i].ToString()).Split(':');
 			if (tmp.Length > 1) {
-				   vol = float.Parse(tmp[1]);
+				   vol = float.Parse(tmp[1], System.Globalization.CultureInfo.InvariantCulture);
 			}
 			if (tmp[0] != string.Empty) {
 			  dur = PlayAudioFile(tmp[0], vol);
@@ -106,7 +106,7 @@ public class MySceneScript : MonoBehaviour {
 	public Vector2 parseStringToVector2(string s) {
 		s = s.Replace("(", string.Empty).Replace(")", string.Empty).Replace(" ", string.Empty);
 		string[] arr = s.Split(','); 
-		Vector2 v = new Vector2(float.Parse(arr[0]), float.Parse(arr[1]));
+		Vector2 v = new Vector2(float.Parse(arr[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(arr[1], System.Globalization.CultureInfo.InvariantCulture));
 		return v;
 	}
 	//---------------------------------

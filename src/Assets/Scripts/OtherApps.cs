@@ -168,7 +168,7 @@ public class OtherApps : MonoBehaviour {
 		public Vector2 strToVector2(string s) {
 			s = s.Replace("(", string.Empty).Replace(")", string.Empty).Replace(" ", string.Empty);
 			string[] arr = s.Split(','); 
-			Vector2 v = new Vector2(float.Parse(arr[0]), float.Parse(arr[1]));
+			Vector2 v = new Vector2(float.Parse(arr[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(arr[1], System.Globalization.CultureInfo.InvariantCulture));
 			return v;
 		}
 		//--------------------------------------
