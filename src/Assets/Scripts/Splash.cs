@@ -34,8 +34,7 @@ public class Splash : MySceneScript {
 		IEnumerator WaitASec(float waitTime) {
 				Debug.Log("call WaitASec");
 				yield return new WaitForSeconds(waitTime);
-				var sceneName = "OtherApps";				
-				Initiate.Fade(sceneName, Color.black, 10.0f);
+				Initiate.Fade("OtherApps", Color.black, 10.0f);
 		}
 		//-----------------------------
 }
