@@ -210,7 +210,7 @@ public class AdsManager : MonoBehaviour, IBannerAdListener, IInterstitialAdListe
 		return builder.Build();		
 	}
 	//-------------------------------------------------------------
-	private void  ShowInterstitial2() {
+	private void  ShowInterstitialIfLoaded() {
 		Debug.Log("call ShowInterstitial");
 		if (interstitial.IsLoaded()) {
 			print("Show Interstitial");
@@ -306,7 +306,7 @@ public class AdsManager : MonoBehaviour, IBannerAdListener, IInterstitialAdListe
 		MonoBehaviour.print("HandleInterstitialLoaded event received."); 
 		loaded_admob_interstitial = true;
 		if (showAdmobInterstitialOnLoad) {
-			ShowInterstitial2();
+			ShowInterstitialIfLoaded();
 		}
 	}
 	//-------------------------------------------------------------
