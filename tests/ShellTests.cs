@@ -1,4 +1,4 @@
-// The jobs of the shell, run through its scripts as the example joins them (scenes from Program.RegisterScenes).
+// What the shell does, run through its scripts as the example joins them (scenes from Program.RegisterScenes).
 // Needs the stand-in server on localhost:8701 (README.md).
 using System;
 using System.Collections;
